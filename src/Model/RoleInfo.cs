@@ -1,0 +1,9 @@
+namespace Office.Model
+{
+    public class RoleInfo
+    {
+        public int RoleId { get; set; }
+        public string RoleName { get; set; }
+        public string RoleDesc { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Office.Model
+{
+    public class SysFun
+    {
+        public int NodeId { get; set; }
+        public string DisplayName { get; set; }
+        public string NodeURL { get; set; }
+        public int DisplayOrder { get; set; }
+        public int ParentNodeId { get; set; }
+    }
+}
