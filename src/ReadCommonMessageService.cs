@@ -121,11 +121,12 @@ namespace Office.DAL
                 {
                     ReadCommonMessage Message = new ReadCommonMessage();
                     Message.ReadId = reader.GetInt32(0);
-                    // Message and User are loaded while this reader is still open, unlike
-                    // TouserID, which closes it first.
-                    Message.Message = MessageService.GetMessageByMessageId(reader.GetInt32(1));
-                    Message.User = UserInfoService.GetUserInfoByUserId((reader.GetString(2)));
+                    int messageId = reader.GetInt32(1);
+                    string userId = reader.GetString(2);
+                    // Values are copied out and the reader closed before the nested lookups run.
                     reader.Close();
+                    Message.Message = MessageService.GetMessageByMessageId(messageId);
+                    Message.User = UserInfoService.GetUserInfoByUserId(userId);
                     return Message;
                 }
                 reader.Close();

@@ -52,8 +52,7 @@ namespace Office.DAL
                     new SqlParameter("@NodeId",NodeId),
                 };
 
-                int roleRightID = DBHelper.GetScalar(Strsql, values);
-                return roleRightID > 0;
+                return DBHelper.ExecuteCommand(Strsql, values) > 0;
             }
             catch (Exception ex)
             {
@@ -147,9 +146,11 @@ namespace Office.DAL
                 {
                     RoleRight roleRight = new RoleRight();
                     roleRight.RoleRightId = mySqlReader.GetInt32(0);
-                    roleRight.Role = RoleInfoService.GetRoleInfoByRoleId(mySqlReader.GetInt32(1));
-                    roleRight.Node = SysFunService.GetSysFunByNodeId(mySqlReader.GetInt32(2));
+                    int roleId = mySqlReader.GetInt32(1);
+                    int nodeId = mySqlReader.GetInt32(2);
                     mySqlReader.Close();
+                    roleRight.Role = RoleInfoService.GetRoleInfoByRoleId(roleId);
+                    roleRight.Node = SysFunService.GetSysFunByNodeId(nodeId);
                     return roleRight;
                 }
                 else

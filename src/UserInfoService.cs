@@ -31,8 +31,8 @@ namespace Office.DAL
                 
                                   };
 
-                string id = DBHelper.GetScalarString(safeSql, parms);
-                return GetUserInfoByUserId(id);
+                DBHelper.GetScalarString(safeSql, parms);
+                return GetUserInfoByUserId(userInfo.UserId);
             }
             catch (Exception ex)
             {
