@@ -1,6 +1,6 @@
+// Part of the SQL Server stand-in for the tests and the example (see StandInServer.cs), not of the library.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;

@@ -1,3 +1,4 @@
+// Part of the SQL Server stand-in for the tests and the example (see StandInServer.cs), not of the library.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
