@@ -235,44 +235,37 @@ namespace SqlServerStandIn
         {
             var tokens = new TokenWriter();
             byte done = rpc ? TokenWriter.DoneInProcToken : TokenWriter.DoneToken;
-            try
+            List<string> statements = SqlDialect.Statements(sql);
+            for (int i = 0; i < statements.Count; i++)
             {
-                List<string> statements = SqlDialect.Statements(sql);
-                for (int i = 0; i < statements.Count; i++)
+                ushort more = (ushort)(rpc || i < statements.Count - 1 ? TokenWriter.More : 0);
+                using (SqliteCommand command = Command(statements[i], parameters))
+                using (SqliteDataReader reader = command.ExecuteReader())
                 {
-                    ushort more = (ushort)(rpc || i < statements.Count - 1 ? TokenWriter.More : 0);
-                    using (SqliteCommand command = Command(statements[i], parameters))
-                    using (SqliteDataReader reader = command.ExecuteReader())
+                    if (reader.FieldCount > 0)
                     {
-                        if (reader.FieldCount > 0)
-                        {
-                            tokens.Done(done, (ushort)(more | TokenWriter.Count), TokenWriter.SelectCommand, tokens.ResultSet(reader));
-                        }
-                        else if (Regex.IsMatch(statements[i], @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase))
-                        {
-                            tokens.Done(done, (ushort)(more | TokenWriter.Count), 0, reader.RecordsAffected);
-                        }
-                        else
-                        {
-                            tokens.Done(done, more, 0, 0);
-                        }
+                        tokens.Done(done, (ushort)(more | TokenWriter.Count), TokenWriter.SelectCommand, tokens.ResultSet(reader));
+                    }
+                    else if (Regex.IsMatch(statements[i], @"^(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase))
+                    {
+                        tokens.Done(done, (ushort)(more | TokenWriter.Count), 0, reader.RecordsAffected);
+                    }
+                    else
+                    {
+                        tokens.Done(done, more, 0, 0);
                     }
                 }
-                if (rpc)
-                {
-                    tokens.ReturnStatus(0);
-                    tokens.Done(TokenWriter.DoneProcToken, 0, 0, 0);
-                }
-                else if (statements.Count == 0)
-                {
-                    tokens.Done(TokenWriter.DoneToken, 0, 0, 0);
-                }
-                return tokens.ToArray();
             }
-            catch (SqliteException ex)
+            if (rpc)
             {
-                return Failed(ex.Message, rpc);
+                tokens.ReturnStatus(0);
+                tokens.Done(TokenWriter.DoneProcToken, 0, 0, 0);
             }
+            else if (statements.Count == 0)
+            {
+                tokens.Done(TokenWriter.DoneToken, 0, 0, 0);
+            }
+            return tokens.ToArray();
         }
 
         SqliteCommand Command(string statement, Dictionary<string, object> parameters)
