@@ -179,9 +179,10 @@ namespace Office.DAL
         public static AccessoryFile GetAccessoryFileByAccessoryId(int accessoryId)
         {
             string sql = "SELECT * FROM AccessoryFile WHERE AccessoryId = @AccessoryId";
+            SqlDataReader reader = null;
             try
             {
-                SqlDataReader reader = DBHelper.GetReader(sql, new SqlParameter("@AccessoryId", accessoryId));
+                reader = DBHelper.GetReader(sql, new SqlParameter("@AccessoryId", accessoryId));
                 if (reader.Read())
                 {
                     AccessoryFile accessoryFile = new AccessoryFile();
@@ -210,6 +211,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// 根据sql语句获得AccessoryFile

@@ -122,13 +122,14 @@ namespace Office.DAL
         public static BranchInfo GetBranchInfoByBranchId(int branchId)
         {
             string sql = "SELECT * FROM BranchInfo WHERE BranchId = @BranchId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] paras = 
                 {
                      new SqlParameter("@BranchId",branchId)
                 };
-                SqlDataReader reader = DBHelper.GetReader(sql, paras);
+                reader = DBHelper.GetReader(sql, paras);
                 // BranchId is the key, so at most one row is read. Null is returned when there is
                 // no match.
                 if (reader.Read())
@@ -150,6 +151,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
         /// <summary> 

@@ -7,13 +7,14 @@ using System.Configuration;
 namespace Office.DAL
 {
     /// <summary>
-    /// One static connection is shared by every call in the process and is never disposed here.
+    /// Each thread has its own connection, shared by every call on that thread and never disposed here.
     /// </summary>
     public static class DBHelper 
     {
 
 
-        private static SqlConnection connection = null;
+        [ThreadStatic]
+        private static SqlConnection connection;
         /// <summary>
         /// Êý¾Ý¿âÁ¬½Ó
         /// </summary>

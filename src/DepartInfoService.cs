@@ -125,9 +125,10 @@ namespace Office.DAL
         public static DepartInfo GetDepartInfoByDepartId(int departId)
         {
             string sql = "SELECT * FROM DepartInfo WHERE DepartId = @DepartId";
+            SqlDataReader reader = null;
             try
             {
-                SqlDataReader reader = DBHelper.GetReader(sql, new SqlParameter("@DepartId", departId));
+                reader = DBHelper.GetReader(sql, new SqlParameter("@DepartId", departId));
                 if (reader.Read())
                 {
                     DepartInfo departInfo = new DepartInfo();
@@ -158,6 +159,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// Each department row triggers one branch lookup and one user lookup. No rows gives an

@@ -240,6 +240,7 @@ namespace Office.DAL
         public static FileInfo GetFileInfoByFileId(int fileId)
         {
             string safeSql = "SELECT * FROM FileInfo WHERE FileId = @FileId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] values = new SqlParameter[] {  
@@ -249,7 +250,7 @@ namespace Office.DAL
                 // reader is closed.
                 int fileType;//文件类型
                 string fileOwner;//文件拥有者Id
-                SqlDataReader reader = DBHelper.GetReader(safeSql, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 if (reader.Read())
                 {
                     FileInfo fileInfo = new FileInfo();
@@ -275,6 +276,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
 

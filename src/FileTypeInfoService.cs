@@ -111,13 +111,14 @@ namespace Office.DAL
         public static FileTypeInfo GetFileTypeInfoByFileTypeId(int fileTypeId)
         {
             string safeSql = @"SELECT * FROM FileTypeInfo WHERE FileTypeId = @FileTypeId";
+            SqlDataReader SDR = null;
             try
             {
                 SqlParameter[] parms ={
 	                                      new SqlParameter("@FileTypeId", fileTypeId)
 	                                  };
 
-                SqlDataReader SDR = DBHelper.GetReader(safeSql, parms);
+                SDR = DBHelper.GetReader(safeSql, parms);
                 if (SDR.Read())
                 {
                     FileTypeInfo item = new FileTypeInfo();
@@ -141,6 +142,7 @@ namespace Office.DAL
                 //Exception handeling
                 throw ex;
             }
+            finally { if (SDR != null) SDR.Close(); }
         }
 
 

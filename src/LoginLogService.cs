@@ -129,9 +129,9 @@ namespace Office.DAL
         public static IList<LoginLog> GetAllLoginLogsByCondition(string StartTime,string EndTime)
         {
             string Strsql = "select * from LoginLog";
-            // The time filter applies only when both bounds are non-empty. A null bound passes
-            // this check and is then sent as an empty string.
-            if (StartTime != "" && EndTime != "")
+            // The time filter applies only when both bounds are non-empty. A null bound counts as
+            // empty.
+            if (!string.IsNullOrEmpty(StartTime) && !string.IsNullOrEmpty(EndTime))
             {
                 // BETWEEN includes both ends. The bounds are sent as strings, so SQL Server
                 // converts them to compare with LoginTime.
@@ -142,19 +142,20 @@ namespace Office.DAL
                                         };
                 return GetLoginLogsBySql(Strsql, values);
             }
-            // With either bound empty, every log is returned.
+            // With either bound empty or null, every log is returned.
             return GetLoginLogsBySql(Strsql);
         }
 
         public static LoginLog GetLoginLogByLoginId(int loginId)
         {
             string Strsql = "SELECT * FROM LoginLog WHERE LoginId = @LoginId";
+            SqlDataReader dr = null;
             try
             {
                 SqlParameter[] values ={
                                           new SqlParameter("@LoginId",loginId)
                                       };
-                SqlDataReader dr = DBHelper.GetReader(Strsql, values);
+                dr = DBHelper.GetReader(Strsql, values);
                 if (dr.Read())
                 {
                    LoginLog loginLog =new LoginLog();
@@ -183,6 +184,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (dr != null) dr.Close(); }
         }
         private static IList<LoginLog> GetLoginLogsBySql(string safeSql)
         {

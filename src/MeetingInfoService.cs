@@ -91,12 +91,13 @@ namespace Office.DAL
         public static MeetingInfo GetMeetingInfoByMeetingId(int meetingId)
         {
             string Strsql = "SELECT * FROM MeetingInfo WHERE MeetingId = @MeetingId";
+            SqlDataReader dr = null;
             try
             {
                 SqlParameter[] values ={
                                           new SqlParameter("@MeetingId",meetingId)
                                       };
-                SqlDataReader dr = DBHelper.GetReader(Strsql, values);
+                dr = DBHelper.GetReader(Strsql, values);
                 // Only the first row is used. The reader is closed on both paths before returning.
                 if (dr.Read())
                 {
@@ -118,6 +119,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (dr != null) dr.Close(); }
         }
         private static IList<MeetingInfo> GetMeetingInfosBySql(string safeSql)
         {

@@ -137,13 +137,14 @@ namespace Office.DAL
         public static Message GetMessageByMessageId(int messageId)
         {
             string sql = "SELECT * FROM Message WHERE MessageId = @MessageId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] paras = 
                 {
                      new SqlParameter("@MessageId",messageId)
                 };
-                SqlDataReader reader = DBHelper.GetReader(sql, paras);
+                reader = DBHelper.GetReader(sql, paras);
                 // Returns null when no message has this id. Unlike the list readers, this one
                 // returns Content in full.
                 if (reader.Read())
@@ -172,6 +173,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
         /// <summary> 
@@ -324,13 +326,14 @@ namespace Office.DAL
         public static Message GetMessageToUser(string userId)
         {
             string sql = "SELECT * FROM Message WHERE  FromUserId= @FromUserId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] paras = 
                 {
                      new SqlParameter("@FromUserId",userId)
                 };
-                SqlDataReader reader = DBHelper.GetReader(sql, paras);
+                reader = DBHelper.GetReader(sql, paras);
                 if (reader.Read())
                 {
                     Message message = new Message();
@@ -354,6 +357,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
 

@@ -9,7 +9,7 @@ using Office.Model;
 namespace Office.DAL
 {
     /// <summary>
-    /// Data access for MessageToUser rows. Every call runs on DBHelper's single shared connection,
+    /// Data access for MessageToUser rows. Every call runs on DBHelper's connection for the calling thread,
     /// and any failure is written to the console and then rethrown to the caller.
     /// </summary>
     public static class MessageToUserService
@@ -157,11 +157,12 @@ namespace Office.DAL
         public static MessageToUser GetMessageToUserById(int id)
         {
             string safeSql = "SELECT * FROM MessageToUser WHERE Id = @Id";
+            SqlDataReader reader = null;
             try
             {
                 string s = safeSql;
                 SqlParameter[] values = {new SqlParameter("@Id", id) };
-                SqlDataReader reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(s, values);
                 // GetReader opens the reader with CloseConnection, so each Close below also closes
                 // the shared connection. DBHelper.Connection reopens it on next use, which is why
                 // both paths close before returning.
@@ -181,6 +182,7 @@ namespace Office.DAL
                 return null;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw(ex); }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// ¸ù¾ÝMessageIdÏûÏ¢ÏûµÄÎ¨Ò»±êÊ¶Éº·µ»Ø
@@ -188,11 +190,12 @@ namespace Office.DAL
         public static MessageToUser GetMessageToUserByMessageId(int MessageId)
         {
             string safeSql = "SELECT * FROM MessageToUser WHERE MessageId = @MessageId";
+            SqlDataReader reader = null;
             try
             {
                 string s = safeSql;
                 SqlParameter[] values = { new SqlParameter("@MessageId", MessageId) };
-                SqlDataReader reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(s, values);
                 // When several rows share the MessageId, only the first row read is returned.
                 // There is no ORDER BY, so the server decides which one that is.
                 if (reader.Read())
@@ -212,6 +215,7 @@ namespace Office.DAL
                 return null;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw(ex); }
+            finally { if (reader != null) reader.Close(); }
         }
 
         /// <summary>
@@ -271,12 +275,13 @@ namespace Office.DAL
         {
             string safeSql = "SELECT * FROM MessageToUser WHERE MessageId = @MessageId";
             //ÈôÏûÏ¢MessageId¶ÔÓ¦µÄ¼Ç¼²»Îª¿Õ
+            SqlDataReader reader = null;
             try
             {
                 List<MessageToUser> messageToUsers = new List<MessageToUser>();
                 string safe = safeSql;
                 SqlParameter[] values = { new SqlParameter("@MessageId", MessageId) };
-                SqlDataReader reader = DBHelper.GetReader(safe,values);
+                reader = DBHelper.GetReader(safe,values);
                 // Unlike GetAllMessageToUsers, this returns null rather than an empty list when
                 // nothing matches, so callers must check for null.
                 if (reader.HasRows)
@@ -297,6 +302,7 @@ namespace Office.DAL
                 return null;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw(ex); }
+            finally { if (reader != null) reader.Close(); }
             
         }
         /// <summary>
@@ -306,12 +312,13 @@ namespace Office.DAL
         {
             string safeSql = "SELECT * FROM MessageToUser WHERE ToUserId = @Id";
 
+            SqlDataReader reader = null;
             try
             {
                 List<MessageToUser> messageToUsers = new List<MessageToUser>();
                 string safe = safeSql;
                 SqlParameter[] values = { new SqlParameter("@Id", touserid) };
-                SqlDataReader reader = DBHelper.GetReader(safe, values);
+                reader = DBHelper.GetReader(safe, values);
                 // When no row has this ToUserId the result is null, not an empty list.
                 if (reader.HasRows)
                 {
@@ -331,6 +338,7 @@ namespace Office.DAL
                 return null;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw(ex); }
+            finally { if (reader != null) reader.Close(); }
 
         }
 

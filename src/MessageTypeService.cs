@@ -109,13 +109,14 @@ namespace Office.DAL
         public static MessageType GetMessageTypeByMessageTypeId(int messageTypeId)
         {
             string safeSql = @"SELECT * FROM MessageType WHERE MessageTypeId = @MessageTypeId";
+            SqlDataReader SDR = null;
             try
             {
                 SqlParameter[] parms ={
 	                                      new SqlParameter("@MessageTypeId", messageTypeId)
 	                                  };
 
-                SqlDataReader SDR = DBHelper.GetReader(safeSql, parms);
+                SDR = DBHelper.GetReader(safeSql, parms);
                 if (SDR.Read())
                 {
                     MessageType item = new MessageType();
@@ -138,6 +139,7 @@ namespace Office.DAL
                 //Exception handeling
                 throw ex;
             }
+            finally { if (SDR != null) SDR.Close(); }
         }
 
 

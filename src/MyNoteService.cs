@@ -110,6 +110,7 @@ namespace Office.DAL
         public static MyNote GetMyNoteByNoteId(int noteId)
         {
             string safeSql = "SELECT * FROM MyNote WHERE NoteId = @NoteId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] values = new SqlParameter[] {  
@@ -117,7 +118,7 @@ namespace Office.DAL
                        
                         };
                 string userId;
-                SqlDataReader reader = DBHelper.GetReader(safeSql, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // The key allows at most one row. If no row is found, the method returns null.
                 if (reader.Read())
                 {
@@ -141,6 +142,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
 

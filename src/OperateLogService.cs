@@ -175,11 +175,12 @@ namespace Office.DAL
         public static Office.Model.OperateLog GetOperateLogByOperateId(int operateId)
         {
             string safeSql = "SELECT * FROM OperateLog WHERE OperateId = @OperateId";
+            SqlDataReader reader = null;
             try
             {
                 string userId;
 
-                SqlDataReader reader = DBHelper.GetReader(safeSql, new SqlParameter("@OperateId", (object)operateId));
+                reader = DBHelper.GetReader(safeSql, new SqlParameter("@OperateId", (object)operateId));
                 // Only the first matching row is used. If no row matches, the method returns null.
                 if (reader.Read())
                 {
@@ -207,6 +208,7 @@ namespace Office.DAL
                 Console.WriteLine(exp.Message);
                 throw exp;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         #endregion
 

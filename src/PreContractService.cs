@@ -89,19 +89,20 @@ namespace Office.DAL
         public static PreContract GetPreContractByPreContractId(int preContractId)
         {
             string safeSql = "SELECT * FROM PreContract WHERE PreContractId = @PreContractId";
+            SqlDataReader reader = null;
             try
             {
                 string s = safeSql;
                 int ScheduleId;
                 SqlParameter[] values = { new SqlParameter("@PreContractId", preContractId) };
-                SqlDataReader reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(s, values);
                 if (reader.Read())
                 {
                     PreContract preContract = new PreContract();
                     preContract.PreContractId = (int)reader["PreContractId"];
                     preContract.UserId = (string)reader["UserId"];
                     ScheduleId = (int)reader["ScheduleId"];
-                    // The reader is closed before the nested schedule lookup, so the single shared
+                    // The reader is closed before the nested schedule lookup, so the thread's one
                     // connection has no open reader while another command runs on it.
                     reader.Close();
                     preContract.Schedule = ScheduleService.GetScheduleByScheduleId(ScheduleId);
@@ -111,6 +112,7 @@ namespace Office.DAL
                 return null;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw (ex); }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// ¸ù¾ÝScheduleIdÈ¡µÃÉù¶¨Ç°ID
@@ -120,32 +122,29 @@ namespace Office.DAL
         public static List<PreContract> GetPreContractIdByScheduleId(int ScheduleId)
         {
             string safeSql = "SELECT * FROM PreContract WHERE ScheduleId = @ScheduleId";
+            SqlDataReader reader = null;
             try
             {
                 List<PreContract> preContracts = new List<PreContract>();
                 string s = safeSql;
                 SqlParameter[] values = { new SqlParameter("@ScheduleId", ScheduleId) };
-                SqlDataReader reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(s, values);
                 // When nothing matches, the result is an empty list, never null. The Schedule is
-                // loaded from the ScheduleId argument, not from the row.
-                if (reader.Read())
+                // loaded from the ScheduleId argument, not from the row, once the reader is closed.
+                while (reader.Read())
                 {
                     PreContract preContract = new PreContract();
                     preContract.PreContractId = (int)reader["PreContractId"];
                     preContract.UserId = (string)reader["UserId"];
-
-                    reader.Close();
-                    preContract.Schedule = ScheduleService.GetScheduleByScheduleId(ScheduleId);
                     preContracts.Add(preContract);
                 }
-                else
-                {
-                    reader.Close();
-                    return preContracts;
-                }
+                reader.Close();
+                foreach (PreContract preContract in preContracts)
+                    preContract.Schedule = ScheduleService.GetScheduleByScheduleId(ScheduleId);
                 return preContracts;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw (ex); }
+            finally { if (reader != null) reader.Close(); }
 
         }
         /// <summary>

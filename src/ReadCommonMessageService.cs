@@ -112,11 +112,12 @@ namespace Office.DAL
         public static ReadCommonMessage GetReadCommonMessageByID(int ReadCommonMessageID)
         {
             string sql = "select * from ReadCommonMessage where ReadId =" + ReadCommonMessageID;
+            SqlDataReader reader = null;
             try
             {
                 // Columns are read by position: 0 ReadId, 1 MessageId, 2 UserId. This depends on
                 // the table's column order under select *.
-                SqlDataReader reader = DBHelper.GetReader(sql);
+                reader = DBHelper.GetReader(sql);
                 if (reader.Read())
                 {
                     ReadCommonMessage Message = new ReadCommonMessage();
@@ -137,6 +138,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// 根据userID，读取ReadCommonMessage信息
@@ -148,9 +150,10 @@ namespace Office.DAL
             // Only the first matching row is returned, even if the user has read several messages.
             // Null when the user has none.
             string sql = "select * from ReadCommonMessage where UserId = @userID";
+            SqlDataReader reader = null;
             try
             {
-                SqlDataReader reader = DBHelper.GetReader(sql, new SqlParameter("@userID",userID));
+                reader = DBHelper.GetReader(sql, new SqlParameter("@userID",userID));
                 if (reader.Read())
                 {
                     ReadCommonMessage Message = new ReadCommonMessage();
@@ -171,6 +174,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         /// <summary>
         /// 根据sql语句返回ReadCommonMessage列表

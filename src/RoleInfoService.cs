@@ -109,13 +109,14 @@ namespace Office.DAL
         public static RoleInfo GetRoleInfoByRoleId(int roleId)
         {
             string safeSql = @"SELECT * FROM RoleInfo WHERE RoleId = @RoleId";
+            SqlDataReader SDR = null;
             try
             {
                 SqlParameter[] parms ={
 	                                      new SqlParameter("@RoleId", roleId)
 	                                  };
 
-                SqlDataReader SDR = DBHelper.GetReader(safeSql, parms);
+                SDR = DBHelper.GetReader(safeSql, parms);
                 if (SDR.Read())
                 {
                     RoleInfo item = new RoleInfo();
@@ -138,6 +139,7 @@ namespace Office.DAL
                 //Exception handeling
                 throw ex;
             }
+            finally { if (SDR != null) SDR.Close(); }
         }
 
 

@@ -136,9 +136,10 @@ namespace Office.DAL
         {
             string Strsql = "select * from RoleRight where RoleRightId=" + roleRightID;
 
+            SqlDataReader mySqlReader = null;
             try
             {
-                SqlDataReader mySqlReader = DBHelper.GetReader(Strsql);
+                mySqlReader = DBHelper.GetReader(Strsql);
                 // Columns are read by position: 0 RoleRightId, 1 RoleId, 2 NodeId. This relies on
                 // the column order of "select *", so reordering the table's columns breaks it. The
                 // reader is closed in both branches before returning.
@@ -164,6 +165,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (mySqlReader != null) mySqlReader.Close(); }
         }
         //获取所有角色功能
         //GetAllRoleRight方法

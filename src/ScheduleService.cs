@@ -127,12 +127,13 @@ namespace Office.DAL
 		public static Office.Model.Schedule GetScheduleByScheduleId(int scheduleId)
 		{
 			string safeSql = "SELECT * FROM Schedule WHERE ScheduleId = @ScheduleId";
+			SqlDataReader reader = null;
 			try
 			{
 				string createUser;
 				int meetingId;
 
-				SqlDataReader reader = DBHelper.GetReader(safeSql, new SqlParameter("@ScheduleId", (object)scheduleId));
+				reader = DBHelper.GetReader(safeSql, new SqlParameter("@ScheduleId", (object)scheduleId));
 				// Only the first matching row is used. If no row matches, the method returns null.
 				if (reader.Read())
 				{
@@ -167,6 +168,7 @@ namespace Office.DAL
 				Console.WriteLine(exp.Message);
 				throw exp;
 			}
+			finally { if (reader != null) reader.Close(); }
 		}
 		#endregion
 		/// <summary>
@@ -178,12 +180,13 @@ namespace Office.DAL
 			// against the column. If several schedules share that time, only the first row read is
 			// returned, and without ORDER BY that row is not fixed.
 			string safeSql = "SELECT * FROM Schedule WHERE CreateTime = @createtime";
+			SqlDataReader reader = null;
 			try
 			{
 			    string createUser;
 				int meetingId;
 
-				SqlDataReader reader = DBHelper.GetReader(safeSql, new SqlParameter("@createtime", (object)createtime));
+				reader = DBHelper.GetReader(safeSql, new SqlParameter("@createtime", (object)createtime));
 				if (reader.Read())
 				{
 					Office.Model.Schedule schedule = new Office.Model.Schedule();
@@ -213,6 +216,7 @@ namespace Office.DAL
 				Console.WriteLine(exp.Message);
 				throw exp;
 			}
+			finally { if (reader != null) reader.Close(); }
 		}
 		#region Office.Model.Schedule – SchedulesBySql
 

@@ -122,13 +122,14 @@ namespace Office.DAL
         {
             string safeSql = "SELECT * FROM SysFun WHERE ParentNodeId = @ParentNodeId";
             List<SysFun> sunFunList=new List<SysFun>();
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] values = new SqlParameter[] {  
                         new SqlParameter("@ParentNodeId", pId)
                        
                         };
-                SqlDataReader reader = DBHelper.GetReader(safeSql, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // Each direct cast needs a non-null column of that type. A DBNull value throws
                 // InvalidCastException, which is logged and rethrown. An empty result gives an
                 // empty list.
@@ -150,19 +151,21 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
         //按照主键查询一条系统功能信息（SysFun）记录
         public static SysFun GetSysFunByNodeId(int nodeId)
         {
             string safeSql = "SELECT * FROM SysFun WHERE NodeId = @NodeId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] values = new SqlParameter[] {  
                         new SqlParameter("@NodeId", nodeId)
                        
                         };
-                SqlDataReader reader = DBHelper.GetReader(safeSql, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // NodeId is the key, so at most one row is read. No match returns null.
                 if (reader.Read())
                 {
@@ -183,6 +186,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
 

@@ -147,13 +147,14 @@ namespace Office.DAL
         public static UserInfo GetUserInfoByUserId(string userId)
         {
             string safeSql = @"SELECT * FROM UserInfo WHERE UserId = @UserId";
+            SqlDataReader SDR = null;
             try
             {
                 SqlParameter[] parms ={
 	                                      new SqlParameter("@UserId", userId)
 	                                  };
 
-                SqlDataReader SDR = DBHelper.GetReader(safeSql, parms);
+                SDR = DBHelper.GetReader(safeSql, parms);
                 if (SDR.Read())
                 {
                     UserInfo item = new UserInfo();
@@ -182,6 +183,7 @@ namespace Office.DAL
                 //Exception handeling
                 throw ex;
             }
+            finally { if (SDR != null) SDR.Close(); }
         }
 
 

@@ -114,13 +114,14 @@ namespace Office.DAL
         public static UserState GetUserStateByUserStateId(int userStateId)
         {
             string sql = "SELECT * FROM UserState WHERE UserStateId = @UserStateId";
+            SqlDataReader reader = null;
             try
             {
                 SqlParameter[] paras = 
                 {
                      new SqlParameter("@UserStateId",userStateId)
                 };
-                SqlDataReader reader = DBHelper.GetReader(sql, paras);
+                reader = DBHelper.GetReader(sql, paras);
                 // UserStateId is the key, so at most one row is read. When nothing matches, null
                 // is returned instead of an empty object.
                 if (reader.Read())
@@ -141,6 +142,7 @@ namespace Office.DAL
                 Console.WriteLine(ex.Message);
                 throw ex;
             }
+            finally { if (reader != null) reader.Close(); }
         }
 
         /// <summary> 

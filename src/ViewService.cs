@@ -94,9 +94,10 @@ namespace Office.DAL
         private static IList<ViewInfo> GetAllViewInfoBySql(string safeSQL, params SqlParameter[] values)
         {
             List<ViewInfo> viewinfos = new List<ViewInfo>();
+            SqlDataReader reader = null;
             try
             {
-                SqlDataReader reader = DBHelper.GetReader(safeSQL, values);
+                reader = DBHelper.GetReader(safeSQL, values);
                 if (reader.HasRows)
                 {
                     while (reader.Read())
@@ -121,6 +122,7 @@ namespace Office.DAL
                 return viewinfos;
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); throw (ex); }
+            finally { if (reader != null) reader.Close(); }
         }
     }
 }

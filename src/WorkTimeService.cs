@@ -108,9 +108,10 @@ namespace Office.DAL
         public static Office.Model.WorkTime GetWorkTimeByWorkTimeId(int workTimeId)
         {
             string safeSql = "SELECT * FROM WorkTime WHERE WorkTimeId = @WorkTimeId";
+            SqlDataReader reader = null;
             try
             {
-                SqlDataReader reader = DBHelper.GetReader(safeSql, new SqlParameter("@WorkTimeId", (object)workTimeId));
+                reader = DBHelper.GetReader(safeSql, new SqlParameter("@WorkTimeId", (object)workTimeId));
                 // Only the first matching row is used. If no row matches, the method returns null.
                 if (reader.Read())
                 {
@@ -131,6 +132,7 @@ namespace Office.DAL
                 Console.WriteLine(exp.Message);
                 throw exp;
             }
+            finally { if (reader != null) reader.Close(); }
         }
         #endregion
 

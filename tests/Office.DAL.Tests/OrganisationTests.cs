@@ -1,5 +1,7 @@
+using System;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Threading.Tasks;
 using Office.Model;
 using Xunit;
 
@@ -18,6 +20,8 @@ namespace Office.DAL.Tests
             BranchInfoService.ModifyBranchInfo(north);
             Assert.Equal("North office 2", BranchInfoService.GetBranchInfoByBranchId(north.BranchId).BranchName);
             Assert.Equal(2, BranchInfoService.GetAllBranchInfos().Count(b => b.BranchId == north.BranchId || b.BranchId == south.BranchId));
+            Action readSouth = () => { for (int i = 0; i < 50; i++) Assert.Equal("SO", BranchInfoService.GetBranchInfoByBranchId(south.BranchId).BranchShortName); };
+            Task.WaitAll(Task.Run(readSouth), Task.Run(readSouth));
 
             BranchInfoService.DeleteBranchInfo(north);
             Assert.Null(BranchInfoService.GetBranchInfoByBranchId(north.BranchId));

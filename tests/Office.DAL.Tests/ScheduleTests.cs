@@ -63,6 +63,8 @@ namespace Office.DAL.Tests
             PreContract found = Assert.Single(PreContractService.GetPreContractIdByScheduleId(second.ScheduleId));
             Assert.Equal(other.PreContractId, found.PreContractId);
             Assert.Equal(second.ScheduleId, found.Schedule.ScheduleId);
+            PreContract another = PreContractService.AddPreContract(new PreContract { Schedule = second, UserId = "dora" });
+            Assert.Equal(new[] { other.PreContractId, another.PreContractId }, PreContractService.GetPreContractIdByScheduleId(second.ScheduleId).Select(p => p.PreContractId));
             Assert.Equal(2, PreContractService.GetAllPreContracts().Count(p => p.PreContractId == booking.PreContractId || p.PreContractId == other.PreContractId));
 
             PreContractService.DeletePreContract(booking);

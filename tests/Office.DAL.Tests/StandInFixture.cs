@@ -3,7 +3,7 @@ using System.IO;
 using SqlServerStandIn;
 using Xunit;
 
-// DBHelper shares one connection, so no two tests may run at once.
+// The tests share one database, so no two of them run at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Office.DAL.Tests
