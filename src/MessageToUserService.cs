@@ -160,9 +160,8 @@ namespace Office.DAL
             SqlDataReader reader = null;
             try
             {
-                string s = safeSql;
                 SqlParameter[] values = {new SqlParameter("@Id", id) };
-                reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // GetReader opens the reader with CloseConnection, so each Close below also closes
                 // the shared connection. DBHelper.Connection reopens it on next use, which is why
                 // both paths close before returning.
@@ -193,9 +192,8 @@ namespace Office.DAL
             SqlDataReader reader = null;
             try
             {
-                string s = safeSql;
                 SqlParameter[] values = { new SqlParameter("@MessageId", MessageId) };
-                reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // When several rows share the MessageId, only the first row read is returned.
                 // There is no ORDER BY, so the server decides which one that is.
                 if (reader.Read())
@@ -279,9 +277,8 @@ namespace Office.DAL
             try
             {
                 List<MessageToUser> messageToUsers = new List<MessageToUser>();
-                string safe = safeSql;
                 SqlParameter[] values = { new SqlParameter("@MessageId", MessageId) };
-                reader = DBHelper.GetReader(safe,values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // Unlike GetAllMessageToUsers, this returns null rather than an empty list when
                 // nothing matches, so callers must check for null.
                 if (reader.HasRows)
@@ -316,9 +313,8 @@ namespace Office.DAL
             try
             {
                 List<MessageToUser> messageToUsers = new List<MessageToUser>();
-                string safe = safeSql;
                 SqlParameter[] values = { new SqlParameter("@Id", touserid) };
-                reader = DBHelper.GetReader(safe, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // When no row has this ToUserId the result is null, not an empty list.
                 if (reader.HasRows)
                 {

@@ -92,10 +92,9 @@ namespace Office.DAL
             SqlDataReader reader = null;
             try
             {
-                string s = safeSql;
                 int ScheduleId;
                 SqlParameter[] values = { new SqlParameter("@PreContractId", preContractId) };
-                reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 if (reader.Read())
                 {
                     PreContract preContract = new PreContract();
@@ -126,9 +125,8 @@ namespace Office.DAL
             try
             {
                 List<PreContract> preContracts = new List<PreContract>();
-                string s = safeSql;
                 SqlParameter[] values = { new SqlParameter("@ScheduleId", ScheduleId) };
-                reader = DBHelper.GetReader(s, values);
+                reader = DBHelper.GetReader(safeSql, values);
                 // When nothing matches, the result is an empty list, never null. The Schedule is
                 // loaded from the ScheduleId argument, not from the row, once the reader is closed.
                 while (reader.Read())
