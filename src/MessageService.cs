@@ -315,7 +315,7 @@ namespace Office.DAL
             // A SqlParameter whose value is null is treated as not supplied, and the query fails.
             // A null id is therefore sent as an empty string, which matches only rows whose
             // FromUserId is empty.
-            return GetMessagesBySql(sql, new SqlParameter("@FromUserId", (object)FromUserId ?? string.Empty));
+            return GetMessagesBySql(sql, new SqlParameter("@FromUserId", FromUserId ?? string.Empty));
         }
 
         /// <summary>

@@ -26,11 +26,11 @@ namespace Office.DAL
             try
             {
                 // User must be non-null. Only its UserId is stored.
-                SqlParameter[] values = {new SqlParameter("@UserId",(object)operateLog.User.UserId),
-									 new SqlParameter("@OperateName",(object)operateLog.OperateName),
-									 new SqlParameter("@ObjectId",(object)operateLog.ObjectId),
-									 new SqlParameter("@OperateDesc",(object)operateLog.OperateDesc),
-									 new SqlParameter("@OperateTime",(object)operateLog.OperateTime)};
+                SqlParameter[] values = {new SqlParameter("@UserId",operateLog.User.UserId),
+									 new SqlParameter("@OperateName",operateLog.OperateName),
+									 new SqlParameter("@ObjectId",operateLog.ObjectId),
+									 new SqlParameter("@OperateDesc",operateLog.OperateDesc),
+									 new SqlParameter("@OperateTime",operateLog.OperateTime)};
 
                 int key = DBHelper.GetScalar(sql, values);
                 return GetOperateLogByOperateId(key);
@@ -57,7 +57,7 @@ namespace Office.DAL
             string sql = "DELETE OperateLog WHERE OperateId = @OperateId";
             try
             {
-                SqlParameter[] values = {new SqlParameter("@OperateId",(object)operateId)};
+                SqlParameter[] values = {new SqlParameter("@OperateId",operateId)};
 
                 DBHelper.ExecuteCommand(sql, values);
             }
@@ -87,7 +87,7 @@ namespace Office.DAL
                 // The values are sent as strings, and SQL Server converts them to the integer
                 // OperateId type. A non-numeric id makes that conversion fail, and the error
                 // reaches the caller through the rethrow.
-                values.Add(new SqlParameter(name, (object)id.Trim()));
+                values.Add(new SqlParameter(name, id.Trim()));
             }
             string sql = "DELETE OperateLog WHERE OperateId in (" + string.Join(",", names) + ")";
             try
@@ -117,12 +117,12 @@ namespace Office.DAL
             string sql = "UPDATE OperateLog SET UserId = @UserId, OperateName = @OperateName, ObjectId = @ObjectId, OperateDesc = @OperateDesc, OperateTime = @OperateTime WHERE OperateId = @OperateId";
             try
             {
-                SqlParameter[] values = {new SqlParameter("@OperateId",(object)operateLog.OperateId),
-									 new SqlParameter("@UserId",(object)operateLog.User.UserId),
-									 new SqlParameter("@OperateName",(object)operateLog.OperateName),
-									 new SqlParameter("@ObjectId",(object)operateLog.ObjectId),
-									 new SqlParameter("@OperateDesc",(object)operateLog.OperateDesc),
-									 new SqlParameter("@OperateTime",(object)operateLog.OperateTime)};
+                SqlParameter[] values = {new SqlParameter("@OperateId",operateLog.OperateId),
+									 new SqlParameter("@UserId",operateLog.User.UserId),
+									 new SqlParameter("@OperateName",operateLog.OperateName),
+									 new SqlParameter("@ObjectId",operateLog.ObjectId),
+									 new SqlParameter("@OperateDesc",operateLog.OperateDesc),
+									 new SqlParameter("@OperateTime",operateLog.OperateTime)};
 
                 DBHelper.ExecuteCommand(sql, values);
             }
@@ -160,7 +160,7 @@ namespace Office.DAL
                 sql = sql + " where OperateTime between @StartTime and @EndTime";
                 // Both bounds are sent as strings, and SQL Server converts them to the OperateTime
                 // type.
-                return GetOperateLogsBySql(sql, new SqlParameter("@StartTime", (object)(StartTime ?? "")), new SqlParameter("@EndTime", (object)(EndTime ?? "")));
+                return GetOperateLogsBySql(sql, new SqlParameter("@StartTime", StartTime ?? ""), new SqlParameter("@EndTime", EndTime ?? ""));
             }
             return GetOperateLogsBySql(sql);
         }
@@ -180,7 +180,7 @@ namespace Office.DAL
             {
                 string userId;
 
-                reader = DBHelper.GetReader(safeSql, new SqlParameter("@OperateId", (object)operateId));
+                reader = DBHelper.GetReader(safeSql, new SqlParameter("@OperateId", operateId));
                 // Only the first matching row is used. If no row matches, the method returns null.
                 if (reader.Read())
                 {

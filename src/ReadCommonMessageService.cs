@@ -68,7 +68,7 @@ namespace Office.DAL
                 int i = DBHelper.ExecuteCommand(sql, values);
                 // True when at least one row had this ReadId. False when none matched, which is
                 // not treated as an error.
-                return i > 0 ? true : false;
+                return i > 0;
             }
             catch (Exception ex)
             {
@@ -96,7 +96,7 @@ namespace Office.DAL
             {
                 int i = DBHelper.ExecuteCommand(sql);
                 // False when no row had this id.
-                return i > 0 ? true : false;
+                return i > 0;
             }
             catch (Exception ex)
             {
@@ -194,7 +194,7 @@ namespace Office.DAL
                     ReadCommonMessage Message = new ReadCommonMessage();
                     Message.ReadId = (int)dr["ReadId"];
                     Message.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
-                    Message.User = UserInfoService.GetUserInfoByUserId(((string)dr["UserId"]));
+                    Message.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
                     ReadCommonMessageList.Add(Message);
                 }
                 return ReadCommonMessageList;
@@ -219,7 +219,7 @@ namespace Office.DAL
                     ReadCommonMessage Message = new ReadCommonMessage();
                     Message.ReadId = (int)dr["ReadId"];
                     Message.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
-                    Message.User = UserInfoService.GetUserInfoByUserId(((string)dr["UserId"]));
+                    Message.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
                     ReadCommonMessageList.Add(Message);
                 }
                 return ReadCommonMessageList;

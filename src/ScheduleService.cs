@@ -28,15 +28,15 @@ namespace Office.DAL
 			{
 				// CreateUser and Meeting are dereferenced here, so both must be non-null. Only
 				// their keys are stored in the row.
-				SqlParameter[] values = {new SqlParameter("@CreateUser",(object)schedule.CreateUser.UserId),
-										new SqlParameter("@MeetingId",(object)schedule.Meeting.MeetingId),
-										new SqlParameter("@Title",(object)schedule.Title),
-										new SqlParameter("@Address",(object)schedule.Address),
-										new SqlParameter("@BeginTime",(object)schedule.BeginTime),
-										new SqlParameter("@EndTime",(object)schedule.EndTime),
-										new SqlParameter("@SchContent",(object)schedule.SchContent),
-										new SqlParameter("@CreateTime",(object)schedule.CreateTime),
-										new SqlParameter("@IfPrivate",(object)schedule.IfPrivate)};
+				SqlParameter[] values = {new SqlParameter("@CreateUser",schedule.CreateUser.UserId),
+										new SqlParameter("@MeetingId",schedule.Meeting.MeetingId),
+										new SqlParameter("@Title",schedule.Title),
+										new SqlParameter("@Address",schedule.Address),
+										new SqlParameter("@BeginTime",schedule.BeginTime),
+										new SqlParameter("@EndTime",schedule.EndTime),
+										new SqlParameter("@SchContent",schedule.SchContent),
+										new SqlParameter("@CreateTime",schedule.CreateTime),
+										new SqlParameter("@IfPrivate",schedule.IfPrivate)};
 
 				int key = DBHelper.GetScalar(sql, values);
 				// The row is read back so the caller gets a Schedule whose CreateUser and Meeting
@@ -65,7 +65,7 @@ namespace Office.DAL
 			string sql = "DELETE Schedule WHERE ScheduleId = @ScheduleId";
 			try
 			{
-				SqlParameter[] values = {new SqlParameter("@ScheduleId",(object)scheduleId)};
+				SqlParameter[] values = {new SqlParameter("@ScheduleId",scheduleId)};
 
 				DBHelper.ExecuteCommand(sql, values);
 			}
@@ -88,16 +88,16 @@ namespace Office.DAL
 			string sql = "UPDATE Schedule SET CreateUser = @CreateUser, MeetingId = @MeetingId, Title = @Title, Address = @Address, BeginTime = @BeginTime, EndTime = @EndTime, SchContent = @SchContent, CreateTime = @CreateTime, IfPrivate = @IfPrivate WHERE ScheduleId = @ScheduleId";
 			try
 			{
-				SqlParameter[] values = {new SqlParameter("@ScheduleId",(object)schedule.ScheduleId),
-											new SqlParameter("@CreateUser",(object)schedule.CreateUser.UserId),
-											new SqlParameter("@MeetingId",(object)schedule.Meeting.MeetingId),
-											new SqlParameter("@Title",(object)schedule.Title),
-											new SqlParameter("@Address",(object)schedule.Address),
-											new SqlParameter("@BeginTime",(object)schedule.BeginTime),
-											new SqlParameter("@EndTime",(object)schedule.EndTime),
-											new SqlParameter("@SchContent",(object)schedule.SchContent),
-											new SqlParameter("@CreateTime",(object)schedule.CreateTime),
-											new SqlParameter("@IfPrivate",(object)schedule.IfPrivate)};
+				SqlParameter[] values = {new SqlParameter("@ScheduleId",schedule.ScheduleId),
+											new SqlParameter("@CreateUser",schedule.CreateUser.UserId),
+											new SqlParameter("@MeetingId",schedule.Meeting.MeetingId),
+											new SqlParameter("@Title",schedule.Title),
+											new SqlParameter("@Address",schedule.Address),
+											new SqlParameter("@BeginTime",schedule.BeginTime),
+											new SqlParameter("@EndTime",schedule.EndTime),
+											new SqlParameter("@SchContent",schedule.SchContent),
+											new SqlParameter("@CreateTime",schedule.CreateTime),
+											new SqlParameter("@IfPrivate",schedule.IfPrivate)};
 
 				DBHelper.ExecuteCommand(sql, values);
 			}
@@ -133,7 +133,7 @@ namespace Office.DAL
 				string createUser;
 				int meetingId;
 
-				reader = DBHelper.GetReader(safeSql, new SqlParameter("@ScheduleId", (object)scheduleId));
+				reader = DBHelper.GetReader(safeSql, new SqlParameter("@ScheduleId", scheduleId));
 				// Only the first matching row is used. If no row matches, the method returns null.
 				if (reader.Read())
 				{
@@ -186,7 +186,7 @@ namespace Office.DAL
 			    string createUser;
 				int meetingId;
 
-				reader = DBHelper.GetReader(safeSql, new SqlParameter("@createtime", (object)createtime));
+				reader = DBHelper.GetReader(safeSql, new SqlParameter("@createtime", createtime));
 				if (reader.Read())
 				{
 					Office.Model.Schedule schedule = new Office.Model.Schedule();

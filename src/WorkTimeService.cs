@@ -25,8 +25,8 @@ namespace Office.DAL
             sql += " ; SELECT @@IDENTITY"; //回去自增列的当前值
             try
             {
-                SqlParameter[] values = {new SqlParameter("@OnDutyTime",(object)workTime.OnDutyTime),
-									 new SqlParameter("@OffDutyTime",(object)workTime.OffDutyTime)};
+                SqlParameter[] values = {new SqlParameter("@OnDutyTime",workTime.OnDutyTime),
+									 new SqlParameter("@OffDutyTime",workTime.OffDutyTime)};
 
                 int key = DBHelper.GetScalar(sql, values);
                 // The caller gets back the stored times together with the generated WorkTimeId.
@@ -54,7 +54,7 @@ namespace Office.DAL
             string sql = "DELETE WorkTime WHERE WorkTimeId = @WorkTimeId";
             try
             {
-                SqlParameter[] values = {new SqlParameter("@WorkTimeId",(object)workTimeId)};
+                SqlParameter[] values = {new SqlParameter("@WorkTimeId",workTimeId)};
 
                 DBHelper.ExecuteCommand(sql, values);
             }
@@ -76,9 +76,9 @@ namespace Office.DAL
             string sql = "UPDATE WorkTime SET OnDutyTime = @OnDutyTime, OffDutyTime = @OffDutyTime WHERE WorkTimeId = @WorkTimeId";
             try
             {
-                SqlParameter[] values = {new SqlParameter("@WorkTimeId",(object)workTime.WorkTimeId),
-									 new SqlParameter("@OnDutyTime",(object)workTime.OnDutyTime),
-									 new SqlParameter("@OffDutyTime",(object)workTime.OffDutyTime)};
+                SqlParameter[] values = {new SqlParameter("@WorkTimeId",workTime.WorkTimeId),
+									 new SqlParameter("@OnDutyTime",workTime.OnDutyTime),
+									 new SqlParameter("@OffDutyTime",workTime.OffDutyTime)};
 
                 DBHelper.ExecuteCommand(sql, values);
             }
@@ -111,7 +111,7 @@ namespace Office.DAL
             SqlDataReader reader = null;
             try
             {
-                reader = DBHelper.GetReader(safeSql, new SqlParameter("@WorkTimeId", (object)workTimeId));
+                reader = DBHelper.GetReader(safeSql, new SqlParameter("@WorkTimeId", workTimeId));
                 // Only the first matching row is used. If no row matches, the method returns null.
                 if (reader.Read())
                 {
