@@ -173,15 +173,15 @@ namespace Office.DAL
                 System.Data.DataTable dt = DBHelper.GetDataSet(safeSql);
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    DepartInfo DepartInfo = new DepartInfo();
-                    DepartInfo.DepartId = (int)dr["DepartId"];
-                    DepartInfo.DepartName = (string)dr["DepartName"];
-                    DepartInfo.ConnectTelNo = (long)dr["ConnectTelNo"];
-                    DepartInfo.ConnectMobileTelNo = (long)dr["ConnectMobileTelNo"];
-                    DepartInfo.Faxes = (long)dr["Faxes"];
-                    DepartInfo.Branch = BranchInfoService.GetBranchInfoByBranchId((int)dr["BranchId"]);
-                    DepartInfo.PrincipalUser = UserInfoService.GetUserInfoByUserId((string)dr["PrincipalUser"]);
-                    departInfoList.Add(DepartInfo);
+                    DepartInfo departInfo = new DepartInfo();
+                    departInfo.DepartId = (int)dr["DepartId"];
+                    departInfo.DepartName = (string)dr["DepartName"];
+                    departInfo.ConnectTelNo = (long)dr["ConnectTelNo"];
+                    departInfo.ConnectMobileTelNo = (long)dr["ConnectMobileTelNo"];
+                    departInfo.Faxes = (long)dr["Faxes"];
+                    departInfo.Branch = BranchInfoService.GetBranchInfoByBranchId((int)dr["BranchId"]);
+                    departInfo.PrincipalUser = UserInfoService.GetUserInfoByUserId((string)dr["PrincipalUser"]);
+                    departInfoList.Add(departInfo);
                 }
                 return departInfoList;
             }
@@ -202,15 +202,15 @@ namespace Office.DAL
                 System.Data.DataTable dt = DBHelper.GetDataSet(sql, values);
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    DepartInfo DepartInfo = new DepartInfo();
-                    DepartInfo.DepartId = (int)dr["DepartId"];
-                    DepartInfo.DepartName = (string)dr["DepartName"];
-                    DepartInfo.ConnectTelNo = (long)dr["ConnectTelNo"];
-                    DepartInfo.ConnectMobileTelNo = (long)dr["ConnectMobileTelNo"];
-                    DepartInfo.Faxes = (long)dr["Faxes"];
-                    DepartInfo.Branch = BranchInfoService.GetBranchInfoByBranchId((int)dr["BranchId"]);
-                    DepartInfo.PrincipalUser = UserInfoService.GetUserInfoByUserId((string)dr["PrincipalUser"]);
-                    departInfoList.Add(DepartInfo);
+                    DepartInfo departInfo = new DepartInfo();
+                    departInfo.DepartId = (int)dr["DepartId"];
+                    departInfo.DepartName = (string)dr["DepartName"];
+                    departInfo.ConnectTelNo = (long)dr["ConnectTelNo"];
+                    departInfo.ConnectMobileTelNo = (long)dr["ConnectMobileTelNo"];
+                    departInfo.Faxes = (long)dr["Faxes"];
+                    departInfo.Branch = BranchInfoService.GetBranchInfoByBranchId((int)dr["BranchId"]);
+                    departInfo.PrincipalUser = UserInfoService.GetUserInfoByUserId((string)dr["PrincipalUser"]);
+                    departInfoList.Add(departInfo);
                 }
                 return departInfoList;
             }

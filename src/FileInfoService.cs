@@ -152,7 +152,7 @@ namespace Office.DAL
             return GetFileInfosBySql(safeSql);
         }
 
-        public static IList<FileInfo> GetFileInfoByCondition(string fileName, string fileOwner, string accessroy, string startTime, string endTime)
+        public static IList<FileInfo> GetFileInfoByCondition(string fileName, string fileOwner, string accessory, string startTime, string endTime)
         {
             //0表示未删除
             string safeSql = "Select * from FileInfo where IfDelete = 0 ";
@@ -186,15 +186,15 @@ namespace Office.DAL
             // The accessory text is matched through AccessoryFileService, and the matching FileIds
             // are written into an IN list. For files 3 and 7, sqlPart becomes "3,7," and the
             // Substring drops the last comma, giving "FileId in (3,7)".
-            if (accessroy != "")
+            if (accessory != "")
             {
                 string sqlPart = "";
-                IList<AccessoryFile> accfile = AccessoryFileService.GetAllAccessoryFilesByCondition(accessroy);
-                if (accfile.Count > 0)
+                IList<AccessoryFile> accessoryFiles = AccessoryFileService.GetAllAccessoryFilesByCondition(accessory);
+                if (accessoryFiles.Count > 0)
                 {
-                    foreach (AccessoryFile accessryFile in accfile)
+                    foreach (AccessoryFile accessoryFile in accessoryFiles)
                     {
-                        sqlPart = sqlPart + accessryFile.File.FileId + ",";
+                        sqlPart = sqlPart + accessoryFile.File.FileId + ",";
                     }
                     safeSql = safeSql + " and FileId in (" + sqlPart.Substring(0, sqlPart.Length - 1) + ")";
                 }

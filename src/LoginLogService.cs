@@ -93,15 +93,15 @@ namespace Office.DAL
         /// <summary>
         /// 批量删除登陆日志
         /// </summary>
-        /// <param name="logindIds">需要删除的登陆日志编号,目前格式为str='id,id,id'</param>
+        /// <param name="loginIds">需要删除的登陆日志编号,目前格式为str='id,id,id'</param>
         /// <returns></returns>
-        public static bool DeleteLoginByLoginIds(string logindIds)
+        public static bool DeleteLoginByLoginIds(string loginIds)
         {
             List<int> ids = new List<int>();
             // A null input is treated as empty. Each piece loses spaces and single quotes before
             // parsing, e.g. "'3', 7,x" gives 3 and 7, while "x" is dropped. Only parsed ints reach
             // the SQL text.
-            foreach (string id in (logindIds ?? "").Split(','))
+            foreach (string id in (loginIds ?? "").Split(','))
             {
                 int loginId;
                 if (int.TryParse(id.Trim().Trim('\''), out loginId))

@@ -15,9 +15,9 @@ namespace Office.DAL
         /// <summary>
         /// 添加ReadCommonMessage
         /// </summary>
-        /// <param name="Message"></param>
+        /// <param name="readCommonMessage"></param>
         /// <returns></returns>
-        public static ReadCommonMessage AddReadCommonMessage(ReadCommonMessage Message)
+        public static ReadCommonMessage AddReadCommonMessage(ReadCommonMessage readCommonMessage)
         {
             string sql = "insert into ReadCommonMessage (MessageId,UserId) values(@MessageId,@UserId)";
             try
@@ -25,10 +25,10 @@ namespace Office.DAL
                 // Appending select @@identity makes the same command return the new ReadId. The
                 // row is then read back, so the returned object has its Message and User loaded.
                 sql += " ; select @@identity";
-                // Message.Message and Message.User must both be set, because only their ids are
-                // stored.
-                SqlParameter[] values = { new SqlParameter("@MessageId", Message.Message.MessageId),
-                        new SqlParameter("@UserId",Message.User.UserId)
+                // readCommonMessage.Message and readCommonMessage.User must both be set, because only
+                // their ids are stored.
+                SqlParameter[] values = { new SqlParameter("@MessageId", readCommonMessage.Message.MessageId),
+                        new SqlParameter("@UserId",readCommonMessage.User.UserId)
                                         };
                 //返回插入新记录的ID
                 int id = DBHelper.GetScalar(sql, values);
@@ -120,15 +120,15 @@ namespace Office.DAL
                 reader = DBHelper.GetReader(sql);
                 if (reader.Read())
                 {
-                    ReadCommonMessage Message = new ReadCommonMessage();
-                    Message.ReadId = reader.GetInt32(0);
+                    ReadCommonMessage readCommonMessage = new ReadCommonMessage();
+                    readCommonMessage.ReadId = reader.GetInt32(0);
                     int messageId = reader.GetInt32(1);
                     string userId = reader.GetString(2);
                     // Values are copied out and the reader closed before the nested lookups run.
                     reader.Close();
-                    Message.Message = MessageService.GetMessageByMessageId(messageId);
-                    Message.User = UserInfoService.GetUserInfoByUserId(userId);
-                    return Message;
+                    readCommonMessage.Message = MessageService.GetMessageByMessageId(messageId);
+                    readCommonMessage.User = UserInfoService.GetUserInfoByUserId(userId);
+                    return readCommonMessage;
                 }
                 reader.Close();
                 return null;
@@ -156,15 +156,15 @@ namespace Office.DAL
                 reader = DBHelper.GetReader(sql, new SqlParameter("@userID",userID));
                 if (reader.Read())
                 {
-                    ReadCommonMessage Message = new ReadCommonMessage();
-                    Message.ReadId = (int)reader["ReadId"];
+                    ReadCommonMessage readCommonMessage = new ReadCommonMessage();
+                    readCommonMessage.ReadId = (int)reader["ReadId"];
                     int messageId = (int)reader["MessageId"];
-                    string reuserID = (string)reader["UserId"];
+                    string storedUserId = (string)reader["UserId"];
                     // Values are copied out and the reader closed before the nested lookups run.
                     reader.Close();
-                    Message.Message = MessageService.GetMessageByMessageId(messageId);
-                    Message.User = UserInfoService.GetUserInfoByUserId(reuserID);
-                    return Message;
+                    readCommonMessage.Message = MessageService.GetMessageByMessageId(messageId);
+                    readCommonMessage.User = UserInfoService.GetUserInfoByUserId(storedUserId);
+                    return readCommonMessage;
                 }
                 reader.Close();
                 return null;
@@ -191,11 +191,11 @@ namespace Office.DAL
                 System.Data.DataTable dt = DBHelper.GetDataSet(safeSql);
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    ReadCommonMessage Message = new ReadCommonMessage();
-                    Message.ReadId = (int)dr["ReadId"];
-                    Message.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
-                    Message.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
-                    ReadCommonMessageList.Add(Message);
+                    ReadCommonMessage readCommonMessage = new ReadCommonMessage();
+                    readCommonMessage.ReadId = (int)dr["ReadId"];
+                    readCommonMessage.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
+                    readCommonMessage.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
+                    ReadCommonMessageList.Add(readCommonMessage);
                 }
                 return ReadCommonMessageList;
             }
@@ -216,11 +216,11 @@ namespace Office.DAL
                 System.Data.DataTable dt = DBHelper.GetDataSet(safeSql, values);
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    ReadCommonMessage Message = new ReadCommonMessage();
-                    Message.ReadId = (int)dr["ReadId"];
-                    Message.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
-                    Message.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
-                    ReadCommonMessageList.Add(Message);
+                    ReadCommonMessage readCommonMessage = new ReadCommonMessage();
+                    readCommonMessage.ReadId = (int)dr["ReadId"];
+                    readCommonMessage.Message = MessageService.GetMessageByMessageId((int)dr["MessageId"]);
+                    readCommonMessage.User = UserInfoService.GetUserInfoByUserId((string)dr["UserId"]);
+                    ReadCommonMessageList.Add(readCommonMessage);
                 }
                 return ReadCommonMessageList;
             }

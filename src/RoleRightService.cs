@@ -181,22 +181,22 @@ namespace Office.DAL
             return GetRoleRightBySql(Strsql);
         }
         //加载角色对应的功能节点
-        public static IList<RoleRight> GetRoleRightByRoleIdAndParentNodeId(int roleId, int nodeId)
+        public static IList<RoleRight> GetRoleRightByRoleIdAndParentNodeId(int roleId, int parentNodeId)
         {
             // This queries View_Role, not RoleRight. Only Node is filled on each result;
             // RoleRightId and Role keep their defaults.
-            string Strsql = "select * from View_Role where RoleId=" + roleId + " and ParentNodeId=" + nodeId + "";
-            List<RoleRight> roleRight = new List<RoleRight>();
+            string Strsql = "select * from View_Role where RoleId=" + roleId + " and ParentNodeId=" + parentNodeId;
+            List<RoleRight> roleRights = new List<RoleRight>();
             try
             {
                 DataTable dt = DBHelper.GetDataSet(Strsql);
                 foreach (DataRow dr in dt.Rows)
                 {
-                    RoleRight roleInfo = new RoleRight();
-                    roleInfo.Node = SysFunService.GetSysFunByNodeId((int)dr["NodeId"]);
-                    roleRight.Add(roleInfo);
+                    RoleRight roleRight = new RoleRight();
+                    roleRight.Node = SysFunService.GetSysFunByNodeId((int)dr["NodeId"]);
+                    roleRights.Add(roleRight);
                 }
-                return roleRight;
+                return roleRights;
             }
             catch (Exception ex)
             {

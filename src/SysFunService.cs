@@ -35,10 +35,10 @@ namespace Office.DAL
                         new SqlParameter("@DisplayOrder", sysFun.DisplayOrder),
                         new SqlParameter("@ParentNodeId", sysFun.ParentNodeId)
                         };
-                int sunFunId = DBHelper.GetScalar(safeSql, values);
+                int sysFunId = DBHelper.GetScalar(safeSql, values);
                 // Re-reads the stored row so the result carries the database values. It is null if
                 // the row cannot be read back.
-                return GetSysFunByNodeId(sunFunId);
+                return GetSysFunByNodeId(sysFunId);
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace Office.DAL
         public static List<SysFun> GetSysFunsByParentId(int pId)
         {
             string safeSql = "SELECT * FROM SysFun WHERE ParentNodeId = @ParentNodeId";
-            List<SysFun> sunFunList=new List<SysFun>();
+            List<SysFun> sysFunList=new List<SysFun>();
             SqlDataReader reader = null;
             try
             {
@@ -141,10 +141,10 @@ namespace Office.DAL
                     sysFun.NodeURL = (string)reader["NodeURL"];//链接地址
                     sysFun.DisplayOrder = (int)reader["DisplayOrder"];//显示顺序
                     sysFun.ParentNodeId = (int)reader["ParentNodeId"];//父级ID
-                    sunFunList.Add(sysFun);
+                    sysFunList.Add(sysFun);
                 }
                 reader.Close();
-                return sunFunList;
+                return sysFunList;
             }
             catch (Exception ex)
             {

@@ -122,14 +122,14 @@ namespace Office.DAL
         }
 
         //检验用户是否已经存在
-        public static bool CheckUser(string userName)
+        public static bool CheckUser(string userId)
         {
             string safeSql = @"select * from UserInfo where UserId = @UserId";
 
             DataTable dt;
 
             SqlParameter[] parms ={
-	                                      new SqlParameter("@UserId", userName)
+	                                      new SqlParameter("@UserId", userId)
 	                                  };
 
             dt = DBHelper.GetDataSet(safeSql, parms);
